@@ -7,12 +7,10 @@ using Microsoft.Phone.Controls;
 using System.Windows.Media.Imaging;
 using Microsoft.Phone.Shell;
 using Microsoft.Phone;
-using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework;
 using System.IO.IsolatedStorage;
 using Microsoft.Phone.Marketplace;
 using Microsoft.Phone.Tasks;
-using Microsoft.Phone.Net.NetworkInformation;
 
 namespace ScoreHelper
 {

@@ -12,32 +12,6 @@ namespace ScoreHelper
 {
     public partial class MainPage 
     {
-        enum PlayResult 
-        {
-            None,
-            Walk,
-            KSwinging,
-            KLooking,
-            Grounded,
-            Flied,
-            Tripled,
-            Doubled,
-            Homered,
-            Singled,
-            ErrorSafe,
-            FC,
-            ErrorOut,
-            FO,
-            IBB,
-            HBP,
-            SF,
-            SH,
-            SB,
-            CI,
-            WP,
-            NumResults
-        };
-
         #region Persistence Functions
 
         // **********************************************************************************

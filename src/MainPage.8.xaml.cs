@@ -5,15 +5,11 @@ using System.Linq;
 using System.Net.NetworkInformation;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Xml.Serialization;
 using Microsoft.Phone.Tasks;
 using Microsoft.Phone.Controls;
-using Microsoft.Devices;
-using Microsoft.Phone.Net.NetworkInformation;
-using Microsoft.Xna.Framework.GamerServices;
 
 namespace ScoreHelper
 {
