@@ -85,8 +85,10 @@ namespace PhoneStubs
         public void Drag(string from, params string[] to)
         {
             var field = Reach<Canvas>(FieldName);
+            if (Popups(Page).Any(p => p.IsOpen))
+                throw new InvalidOperationException("the field is covered by a popup");
             Point start = from == "limbo"
-                ? Limbo().First(p => RunnerAt(field, p) != null)
+                ? Limbo().FirstOrDefault(p => RunnerAt(field, p) != null)
                 : BasePoint(from == "batting" ? "home" : from);
             UIElement runner = RunnerAt(field, start) ?? throw new InvalidOperationException("no runner at " + from);
             runner.RaiseMouseLeftButtonDown(new MouseButtonEventArgs { Position = start });
@@ -137,7 +139,11 @@ namespace PhoneStubs
             return element;
         }
 
-        Point BasePoint(string name) => (Point)Page.GetType().GetField("pt" + char.ToUpper(name[0]) + name.Substring(1)).GetValue(null);
+        static IEnumerable<Popup> Popups(FrameworkElement el) =>
+            el.LogicalChildren.OfType<FrameworkElement>().SelectMany(c => c is Popup p ? new[] { p } : Popups(c));
+
+        Point BasePoint(string name) => (Point)(Page.GetType().GetField("pt" + char.ToUpper(name[0]) + name.Substring(1))?.GetValue(null)
+            ?? throw new InvalidOperationException("no base " + name));
         Point[] Limbo() => (Point[])Page.GetType().GetField("ptLimbo").GetValue(null);
 
         static UIElement RunnerAt(Canvas field, Point p) =>
@@ -202,7 +208,7 @@ namespace PhoneStubs
                 return "in limbo";
             foreach (string name in new[] { "home", "first", "second", "third", "out" })
                 if (BasePoint(name) == at)
-                    return runner.Opacity == 0 ? (name == "home" ? "scored" : "out") : (name == "home" ? "batting" : "on " + name);
+                    return name == "out" ? "out" : name != "home" ? "on " + name : runner.Opacity == 0 ? "scored" : "batting";
             return "at " + at;
         }
     }
