@@ -140,7 +140,7 @@ namespace System.Windows.Controls
                 if (text == (value ?? ""))
                     return;
                 text = value ?? "";
-                TextChanged?.Invoke(this, new TextChangedEventArgs { OriginalSource = this });
+                Pending.Post(() => TextChanged?.Invoke(this, new TextChangedEventArgs { OriginalSource = this }));
             }
         }
         public TextAlignment TextAlignment { get; set; }

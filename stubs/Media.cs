@@ -120,13 +120,14 @@ namespace System.Windows.Media.Animation
     }
 
     /// <summary>
-    /// Begin() does not finish at once: the storyboard waits in a queue that the host runs between
-    /// two inputs, as time passes on a phone. Completion sets each target to its To, then raises
-    /// Completed.
+    /// Begin() does not finish at once: its completion waits in the host's queue, which runs
+    /// between two inputs, as time passes on a phone. Completion sets each target to its To, then
+    /// raises Completed; Stop() before that cancels it.
     /// </summary>
     public class Storyboard : Timeline
     {
-        static readonly List<Storyboard> running = new List<Storyboard>();
+        bool running;
+        int generation;
 
         public List<Timeline> Children { get; } = new List<Timeline>();
         public event EventHandler Completed;
@@ -136,28 +137,24 @@ namespace System.Windows.Media.Animation
 
         public void Begin()
         {
-            if (!running.Contains(this))
-                running.Add(this);
-        }
-
-        public void Stop() => running.Remove(this);
-        public void Pause() { }
-
-        /// <summary>Lets time pass until every running storyboard has completed.</summary>
-        internal static void RunAll()
-        {
-            for (int guard = 0; running.Count > 0 && guard < 100000; guard++)
+            if (running)
+                return;
+            running = true;
+            int begun = ++generation;
+            Pending.Post(() =>
             {
-                Storyboard sb = running[0];
-                running.RemoveAt(0);
-                foreach (var anim in sb.Children.OfType<DoubleAnimation>().ToList())
+                if (!running || begun != generation)
+                    return;
+                running = false;
+                foreach (var anim in Children.OfType<DoubleAnimation>().ToList())
                     if (anim.To.HasValue)
                         anim.TargetProperty.Property.Set(anim.Target, anim.To.Value);
-                sb.Completed?.Invoke(sb, EventArgs.Empty);
-            }
+                Completed?.Invoke(this, EventArgs.Empty);
+            });
         }
 
-        internal static void Reset() => running.Clear();
+        public void Stop() => running = false;
+        public void Pause() { }
     }
 }
 

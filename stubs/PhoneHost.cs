@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
@@ -29,11 +28,11 @@ namespace PhoneStubs
         /// <summary>Starts the app as the phone does: creates it, then navigates its root frame to the first page.</summary>
         public static PhoneHost Start(Func<Application> createApp, string firstPage = "/MainPage.xaml")
         {
-            Storyboard.Reset();
+            Pending.Reset();
             Control.ResetFocus();
             var frame = (PhoneApplicationFrame)createApp().RootVisual;
             frame.Navigate(new Uri(firstPage, UriKind.Relative));
-            Storyboard.RunAll();
+            Pending.RunAll();
             return new PhoneHost((PhoneApplicationPage)frame.Content);
         }
 
@@ -42,7 +41,7 @@ namespace PhoneStubs
             var button = Reach<ButtonBase>(name);
             button.Focus();
             button.OnTapped();
-            Storyboard.RunAll();
+            Pending.RunAll();
         }
 
         /// <summary>Taps an application bar button or menu item by its text.</summary>
@@ -56,7 +55,7 @@ namespace PhoneStubs
             if (!item.IsEnabled)
                 throw new InvalidOperationException("'" + text + "' is disabled");
             item.RaiseClick();
-            Storyboard.RunAll();
+            Pending.RunAll();
         }
 
         public void Type(string name, string text)
@@ -64,7 +63,7 @@ namespace PhoneStubs
             var box = Reach<TextBox>(name);
             box.Focus();
             box.Text = text;
-            Storyboard.RunAll();
+            Pending.RunAll();
         }
 
         public void Key(string name, int platformKeyCode)
@@ -72,13 +71,13 @@ namespace PhoneStubs
             var box = Reach<TextBox>(name);
             box.Focus();
             box.RaiseKeyUp(new KeyEventArgs { PlatformKeyCode = platformKeyCode });
-            Storyboard.RunAll();
+            Pending.RunAll();
         }
 
         public void Select(string name, int index)
         {
             Reach<ListBox>(name).SelectedIndex = index;
-            Storyboard.RunAll();
+            Pending.RunAll();
         }
 
         /// <summary>Drags the runner at a base (batting, first, second, third, limbo) over base points (first, second, third, home, out).</summary>
@@ -96,7 +95,7 @@ namespace PhoneStubs
             foreach (string target in to)
                 runner.RaiseMouseMove(new MouseEventArgs { Position = at = BasePoint(target) });
             runner.RaiseMouseLeftButtonUp(new MouseButtonEventArgs { Position = at });
-            Storyboard.RunAll();
+            Pending.RunAll();
         }
 
         /// <summary>Touches the named element at x, y: mouse down, then up.</summary>
@@ -105,7 +104,7 @@ namespace PhoneStubs
             var element = Reach<FrameworkElement>(name);
             element.RaiseMouseLeftButtonDown(new MouseButtonEventArgs { Position = new Point(x, y) });
             element.RaiseMouseLeftButtonUp(new MouseButtonEventArgs { Position = new Point(x, y) });
-            Storyboard.RunAll();
+            Pending.RunAll();
         }
 
         /// <summary>Drags a finger dy pixels over the named element and flicks.</summary>
@@ -114,13 +113,13 @@ namespace PhoneStubs
             var element = Reach<FrameworkElement>(name);
             element.RaiseManipulationDelta(new ManipulationDeltaEventArgs { CumulativeManipulation = new ManipulationDelta { Translation = new Point(0, dy) } });
             element.RaiseManipulationCompleted(new ManipulationCompletedEventArgs { IsInertial = true, FinalVelocities = new ManipulationVelocities { LinearVelocity = new Point(0, dy) } });
-            Storyboard.RunAll();
+            Pending.RunAll();
         }
 
         public void Back()
         {
             Closed = !Page.RaiseBackKeyPress();
-            Storyboard.RunAll();
+            Pending.RunAll();
         }
 
         /// <summary>Finds a named element that a finger can reach: visible up the tree, enabled, and in an open popup if in one.</summary>

@@ -58,6 +58,25 @@ namespace System.Windows
 
     public class DependencyObject { }
 
+    /// <summary>
+    /// What the phone does later, between two inputs: animations finishing and TextChanged
+    /// events, which Silverlight raises asynchronously. The host runs it after each input.
+    /// </summary>
+    internal static class Pending
+    {
+        static readonly Queue<Action> queue = new Queue<Action>();
+
+        internal static void Post(Action action) => queue.Enqueue(action);
+
+        internal static void RunAll()
+        {
+            for (int guard = 0; queue.Count > 0 && guard < 100000; guard++)
+                queue.Dequeue()();
+        }
+
+        internal static void Reset() => queue.Clear();
+    }
+
     /// <summary>An animatable property: only what Storyboard needs to set it.</summary>
     public class DependencyProperty
     {
