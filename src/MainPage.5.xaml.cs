@@ -265,9 +265,9 @@ namespace ScoreHelper
         // ***************************************************************************
         public void SaveState(bool bSaveSheets = true)
         {
-            // In advanced mode, SaveState(false) writes only the game state and leaves the score
-            // sheets alone. In basic mode the sheets are always written.
-            if (bSaveSheets || !bAdvancedMode)
+            // In advanced mode, the only mode with score sheets, the sheets are always written, since
+            // LoadState reads them from every save. In easy mode SaveState(false) leaves them alone.
+            if (bSaveSheets || bAdvancedMode)
             {
                 // Each save goes to the next number, e.g. from save number 4 it writes
                 // "homeScore5.bin". The counter moves forward only after the game state file is
@@ -781,7 +781,7 @@ namespace ScoreHelper
 
             UpdateUndoRedoButtons();
             UpdateBallAndStrikeButtons();
-            // Pitch-by-pitch saves pass false, so in advanced mode only the game state file is
+            // Pitch-by-pitch saves pass false, so in easy mode only the game state file is
             // rewritten.
             SaveState(false);
         }

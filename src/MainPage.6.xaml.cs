@@ -44,7 +44,7 @@ namespace ScoreHelper
                 walkNoButton_Click(sender, new RoutedEventArgs());
                 e.Cancel = true;
             }
-            else if (StrikePopup.IsOpen)
+            else if (StrikePopup.IsOpen || AdvancedModeStrikePopup.IsOpen)
             {
                 strikeoutNoButton_Click(sender, new RoutedEventArgs());
                 e.Cancel = true;
@@ -612,7 +612,7 @@ namespace ScoreHelper
                 editTeamNameBox.Text = editTeamNameBox.Text.Replace(">", "");
                 editTeamNameBox.Text = editTeamNameBox.Text.Replace(")", "");
                 editTeamNameBox.Text = editTeamNameBox.Text.Replace("(", "");
-                editTeamNameBox.Text.Trim();
+                editTeamNameBox.Text = editTeamNameBox.Text.Trim();
                 if (bEditingHomeTeam)
                     HomeTeam.teamName = editTeamNameBox.Text;
                 else

@@ -530,7 +530,7 @@ namespace ScoreHelper
         {
             if (bUnsavedChanges)
             {
-                LoadState(true);
+                LoadState(false);
             }
             else
             {

@@ -305,11 +305,11 @@ namespace ScoreHelper
                 if (boxScoreHomeSheetButton.Visibility == Visibility.Visible)
                 {
                     // The date's slashes become dots so the picture name holds no path separators.
-                    sheetName = HomeTeam.teamName + "_" + DateTime.Now.ToShortDateString().Replace('/', '.') + ".jpg";
+                    sheetName = AwayTeam.teamName + "_" + DateTime.Now.ToShortDateString().Replace('/', '.') + ".jpg";
                 }
                 else
                 {
-                    sheetName = AwayTeam.teamName + "_" + DateTime.Now.ToShortDateString().Replace('/', '.') + ".jpg";
+                    sheetName = HomeTeam.teamName + "_" + DateTime.Now.ToShortDateString().Replace('/', '.') + ".jpg";
                 }
 
                 library.SavePicture(sheetName, tempJPEG);

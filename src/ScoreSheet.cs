@@ -388,8 +388,8 @@ namespace ScoreHelper
         /// Returns each distinct player who batted in this order spot, in the order first seen.
         /// Identity is the jersey number plus the name. The first player is returned as the stored
         /// object. Later players are new copies whose names have the inning of their first
-        /// appearance appended, for example "Smith (3rd)". Callers that match squares by name would
-        /// therefore not match these copies.
+        /// appearance appended, for example "Smith (3rd)". TallyForPlayer matches these copies by
+        /// the name before that suffix.
         /// </summary>
         List<RosterPlayer> FindPlayersInRow(int nRow)
         {
@@ -534,7 +534,7 @@ namespace ScoreHelper
             for (int i = 0; i < squares.Count; i++)
             {
                 if (squares[i].orderSpot == nRow && squares[i].player.jerseyNumber == pl.jerseyNumber
-                    && squares[i].player.playerName == pl.playerName)
+                    && (squares[i].player.playerName == pl.playerName || pl.playerName.StartsWith(squares[i].player.playerName + " (")))
                 {
                     rbi += squares[i].nRBI;
                     if (squares[i].baseReached == MainPage.BasePosition.Home)
