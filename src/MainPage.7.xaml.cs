@@ -513,6 +513,12 @@ namespace ScoreHelper
         private void editPerformTeamLoad(string teamFileName)
         {
             LoadTeam(bEditingHomeTeam, teamFileName);
+            // The loaded team's order starts again, so if it is batting its leadoff batter comes up.
+            if (bEditingHomeTeam == IsHomeTeamBatting)
+            {
+                BallField.Children.Remove(RunnerAt(MainPage.BasePosition.Batting));
+                NewBatter();
+            }
             updateEditPopupState();
         }
 
