@@ -10,30 +10,30 @@ PhoneHost phone = PhoneHost.Start(() => new App());
 string line;
 while (!phone.Closed && (line = Console.ReadLine()) != null)
 {
-    string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+    string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
     if (words.Length == 0)
         continue;
     Console.WriteLine("> " + line.Trim());
+    string Arg(int i) => i < words.Length ? words[i] : throw new FormatException("missing argument " + i + " of " + words[0]);
+    double Number(int i) => double.Parse(Arg(i), CultureInfo.InvariantCulture);
     try
     {
-        string rest = line.Trim().Substring(words[0].Length).Trim();
-        double Number(int i) => double.Parse(words[i], CultureInfo.InvariantCulture);
         switch (words[0])
         {
-            case "tap": phone.Tap(rest); break;
-            case "bar": phone.Bar(rest); break;
-            case "type": phone.Type(words[1], words.Length > 2 ? words[2] : ""); break;
-            case "key": phone.Key(words[1], (int)Number(2)); break;
-            case "select": phone.Select(words[1], (int)Number(2)); break;
-            case "drag": phone.Drag(words[1], rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray()); break;
-            case "touch": words = rest.Split(' '); phone.Touch(words[0], Number(1), Number(2)); break;
-            case "swipe": phone.Swipe(words[1], Number(2)); break;
+            case "tap": phone.Tap(Arg(1)); break;
+            case "bar": phone.Bar(line.Trim().Substring(3).Trim()); break;
+            case "type": phone.Type(Arg(1), string.Join(" ", words.Skip(2))); break;
+            case "key": phone.Key(Arg(1), (int)Number(2)); break;
+            case "select": phone.Select(Arg(1), (int)Number(2)); break;
+            case "drag": phone.Drag(Arg(1), words.Skip(2).ToArray()); break;
+            case "touch": phone.Touch(Arg(1), Number(2), Number(3)); break;
+            case "swipe": phone.Swipe(Arg(1), Number(2)); break;
             case "back": phone.Back(); break;
             case "show": Console.Write(phone.Show()); break;
             default: Console.WriteLine("! unknown command " + words[0]); break;
         }
     }
-    catch (Exception e) when (e is InvalidOperationException || e is FormatException || e is IndexOutOfRangeException)
+    catch (Exception e) when (e is InvalidOperationException || e is FormatException)
     {
         Console.WriteLine("! " + e.Message);
     }

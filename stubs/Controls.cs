@@ -43,7 +43,6 @@ namespace System.Windows.Controls
         public static void SetLeft(UIElement element, double length) => element.CanvasLeft = length;
         public static double GetTop(UIElement element) => element.CanvasTop;
         public static void SetTop(UIElement element, double length) => element.CanvasTop = length;
-        public static int GetZIndex(UIElement element) => element.ZIndex;
         public static void SetZIndex(UIElement element, int value) => element.ZIndex = value;
     }
 
@@ -54,8 +53,6 @@ namespace System.Windows.Controls
         public Brush Background { get; set; }
         public Brush Foreground { get; set; }
         public Brush BorderBrush { get; set; }
-        public Thickness BorderThickness { get; set; }
-        public Thickness Padding { get; set; }
         public double FontSize { get; set; }
         public FontFamily FontFamily { get; set; }
         public FontWeight FontWeight { get; set; }
@@ -140,7 +137,7 @@ namespace System.Windows.Controls
                 if (text == (value ?? ""))
                     return;
                 text = value ?? "";
-                Pending.Post(() => TextChanged?.Invoke(this, new TextChangedEventArgs { OriginalSource = this }));
+                Pending.Post(() => TextChanged?.Invoke(this, new TextChangedEventArgs()));
             }
         }
         public TextAlignment TextAlignment { get; set; }
@@ -187,10 +184,7 @@ namespace System.Windows.Controls
         internal override IEnumerable<object> LogicalChildren => Items;
     }
 
-    public class HeaderedItemsControl : ItemsControl
-    {
-        public object Header { get; set; }
-    }
+    public class HeaderedItemsControl : ItemsControl { }
 
     public class ListBox : ItemsControl
     {
@@ -212,7 +206,7 @@ namespace System.Windows.Controls.Primitives
     public class ButtonBase : ContentControl
     {
         public event RoutedEventHandler Click;
-        internal void RaiseClick() => Click?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+        internal void RaiseClick() => Click?.Invoke(this, new RoutedEventArgs());
         internal virtual void OnTapped() => RaiseClick();
     }
 
@@ -234,10 +228,10 @@ namespace System.Windows.Controls.Primitives
                 if (value == true)
                 {
                     OnChecked();
-                    Checked?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+                    Checked?.Invoke(this, new RoutedEventArgs());
                 }
                 else
-                    Unchecked?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+                    Unchecked?.Invoke(this, new RoutedEventArgs());
             }
         }
 

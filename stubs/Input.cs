@@ -16,10 +16,7 @@ namespace System.Windows.Input
         public Point GetPosition(UIElement relativeTo) => Position;
     }
 
-    public class MouseButtonEventArgs : MouseEventArgs, IHandled
-    {
-        public bool Handled { get; set; }
-    }
+    public class MouseButtonEventArgs : MouseEventArgs { }
     public delegate void MouseButtonEventHandler(object sender, MouseButtonEventArgs e);
 
     public class ManipulationDelta

@@ -10,14 +10,9 @@ using System.Windows.Controls;
 
 namespace Microsoft.Phone.Controls
 {
-    public enum SupportedPageOrientation { Portrait, Landscape, PortraitOrLandscape }
-    public enum PageOrientation { None, Portrait, Landscape }
-
     public class PhoneApplicationPage : ContentControl
     {
         public Shell.IApplicationBar ApplicationBar { get; set; }
-        public SupportedPageOrientation SupportedOrientations { get; set; }
-        public PageOrientation Orientation { get; set; }
 
         public event EventHandler<CancelEventArgs> BackKeyPress;
 
@@ -50,8 +45,6 @@ namespace Microsoft.Phone.Controls
 
 namespace Microsoft.Phone.Shell
 {
-    public enum ApplicationBarMode { Default, Minimized }
-
     public interface IApplicationBar
     {
         bool IsVisible { get; set; }
@@ -62,9 +55,6 @@ namespace Microsoft.Phone.Shell
     public class ApplicationBar : IApplicationBar
     {
         public bool IsVisible { get; set; } = true;
-        public bool IsMenuEnabled { get; set; } = true;
-        public ApplicationBarMode Mode { get; set; }
-        public double Opacity { get; set; } = 1;
         public IList Buttons { get; } = new ArrayList();
         public IList MenuItems { get; } = new ArrayList();
     }
@@ -77,10 +67,7 @@ namespace Microsoft.Phone.Shell
         internal void RaiseClick() => Click?.Invoke(this, EventArgs.Empty);
     }
 
-    public class ApplicationBarIconButton : ApplicationBarMenuItem
-    {
-        public Uri IconUri { get; set; }
-    }
+    public class ApplicationBarIconButton : ApplicationBarMenuItem { }
 }
 
 namespace Microsoft.Phone.Tasks

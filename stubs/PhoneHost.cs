@@ -173,8 +173,8 @@ namespace PhoneStubs
             else if (!string.IsNullOrEmpty(el.Name) && el.Name != FieldName && Describe(el) is string text)
                 screen.AppendLine(indent + el.Name + ": " + text.Replace("\r\n", " / "));
             if (el.Name == FieldName)
-                foreach (var runner in ((Canvas)el).Children.OfType<TextBox>())
-                    screen.AppendLine(indent + "  runner #" + runner.Text + " " + Where(runner));
+                foreach (string runner in ((Canvas)el).Children.OfType<TextBox>().Select(r => "  runner #" + r.Text + " " + Where(r)).OrderBy(r => r))
+                    screen.AppendLine(indent + runner);
             else if (!(el is ListBox))
                 foreach (var child in el.LogicalChildren.OfType<FrameworkElement>())
                     ShowTree(child, indent, screen);

@@ -12,7 +12,7 @@ namespace System.Windows
     public enum VerticalAlignment { Top, Center, Bottom, Stretch }
     public enum TextAlignment { Center, Left, Right, Justify }
     public enum MessageBoxButton { OK, OKCancel }
-    public enum MessageBoxResult { None, OK, Cancel }
+    public enum MessageBoxResult { OK, Cancel }
 
     public struct Point
     {
@@ -45,7 +45,6 @@ namespace System.Windows
     public struct FontWeight { internal string Name; public override string ToString() => Name; }
     public static class FontWeights
     {
-        public static FontWeight Normal => new FontWeight { Name = "Normal" };
         public static FontWeight Bold => new FontWeight { Name = "Bold" };
     }
 
@@ -90,10 +89,7 @@ namespace System.Windows
         internal DependencyProperty Property { get; }
     }
 
-    public class RoutedEventArgs : EventArgs
-    {
-        public object OriginalSource { get; internal set; }
-    }
+    public class RoutedEventArgs : EventArgs { }
 
     public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
 
@@ -128,12 +124,11 @@ namespace System.Windows
         internal void RaiseManipulationDelta(ManipulationDeltaEventArgs e) => Bubble(el => el.ManipulationDelta?.Invoke(el, e), e);
         internal void RaiseManipulationCompleted(ManipulationCompletedEventArgs e) => Bubble(el => el.ManipulationCompleted?.Invoke(el, e), e);
         internal void RaiseKeyUp(KeyEventArgs e) => Bubble(el => el.KeyUp?.Invoke(el, e), e);
-        internal void RaiseGotFocus() => GotFocus?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
-        internal void RaiseLostFocus() => LostFocus?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+        internal void RaiseGotFocus() => GotFocus?.Invoke(this, new RoutedEventArgs());
+        internal void RaiseLostFocus() => LostFocus?.Invoke(this, new RoutedEventArgs());
 
         void Bubble(Action<UIElement> raise, RoutedEventArgs e)
         {
-            e.OriginalSource = this;
             for (DependencyObject el = this; el is UIElement u; el = (u as FrameworkElement)?.Parent)
             {
                 raise(u);
@@ -168,16 +163,13 @@ namespace System.Windows
             return null;
         }
 
-        internal void RaiseLoaded() => Loaded?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+        internal void RaiseLoaded() => Loaded?.Invoke(this, new RoutedEventArgs());
 
         /// <summary>The elements this one holds, for the host's walk of the tree.</summary>
         internal virtual IEnumerable<object> LogicalChildren => Array.Empty<object>();
     }
 
-    public class Style
-    {
-        public Type TargetType { get; set; }
-    }
+    public class Style { }
 
     public class ResourceDictionary : Dictionary<object, object> { }
 

@@ -187,8 +187,6 @@ namespace System.Windows
                 return new Uri(text, UriKind.RelativeOrAbsolute);
             if (target == typeof(ImageSource))
                 return new BitmapImage(new Uri(text, UriKind.RelativeOrAbsolute));
-            if (target == typeof(Type))
-                return ResolveType(PresentationNs, text);
             throw new NotSupportedException("XAML value '" + text + "' for " + type.Name);
         }
 

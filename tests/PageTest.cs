@@ -31,6 +31,7 @@ namespace ScoreHelper.Tests
 
         public void Dispose()
         {
+            Microsoft.Phone.Marketplace.LicenseInformation.BoughtInTest = false;
             Console.SetOut(stdout);
             Console.SetIn(stdin);
         }
@@ -57,5 +58,56 @@ namespace ScoreHelper.Tests
         };
 
         protected bool IsOpen(string popup) => ((Popup)phone.Page.FindName(popup)).IsOpen;
+
+        protected void Tap(params string[] names)
+        {
+            foreach (string name in names)
+                phone.Tap(name);
+        }
+
+        /// <summary>The batter reaches a base: drag, the popup's choice, then OK.</summary>
+        protected void Hit(string toBase, string choice)
+        {
+            phone.Drag("batting", toBase);
+            Tap(choice, "AcceptPlayButton");
+        }
+
+        protected void Balls(int count)
+        {
+            for (int i = 0; i < count; i++)
+                phone.Tap("BallsButton");
+        }
+
+        protected void StrikeOut(string answer = "adv_strikeoutYesSwingButton") =>
+            Tap("StrikesButton", "StrikesButton", "StrikesButton", answer);
+
+        /// <summary>Ends the half inning from the menu, answering OK, and closes the Three Outs popup.</summary>
+        protected void EndHalfInning()
+        {
+            Answer("ok");
+            phone.Bar("End Inning");
+            phone.Tap("newInningOKButton");
+        }
+
+        protected void SetOptions(int innings, bool easyMode = false)
+        {
+            phone.Bar("Options");
+            for (int i = 0; i < 12; i++)
+                phone.Tap("subtractInningsButton");
+            for (int i = 1; i < innings; i++)
+                phone.Tap("addInningsButton");
+            if (easyMode)
+                phone.Tap("easyModeCheckBox");
+            phone.Tap("optionsCloseButton");
+        }
+
+        /// <summary>The box score's text, from the menu.</summary>
+        protected string BoxScore()
+        {
+            phone.Bar("Scoresheet/Boxscore");
+            string text = Text("boxScoreTextBlock");
+            phone.Tap("boxScoreCloseButton");
+            return text;
+        }
     }
 }
