@@ -2,7 +2,7 @@
 // (System.Windows.Input, System.Windows.Threading).
 namespace System.Windows.Input
 {
-    public class KeyEventArgs : RoutedEventArgs, IHandled
+    public class KeyEventArgs : RoutedEventArgs
     {
         public int PlatformKeyCode { get; internal set; }
         public bool Handled { get; set; }

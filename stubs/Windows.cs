@@ -132,13 +132,11 @@ namespace System.Windows
             for (DependencyObject el = this; el is UIElement u; el = (u as FrameworkElement)?.Parent)
             {
                 raise(u);
-                if (e is IHandled h && h.Handled)
+                if (e is KeyEventArgs { Handled: true })
                     return;
             }
         }
     }
-
-    internal interface IHandled { bool Handled { get; } }
 
     public class FrameworkElement : UIElement
     {

@@ -1,4 +1,3 @@
-using PhoneStubs;
 using Xunit;
 
 namespace ScoreHelper.Tests
