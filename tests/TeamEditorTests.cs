@@ -116,6 +116,13 @@ namespace ScoreHelper.Tests
             Assert.DoesNotContain("editlineupname", phone.Show());
             Assert.Contains("editShowLineup_Names: Away Batter 1 / Babe / Away Batter 3", phone.Show());
             Assert.Contains("editShowLineup_JerseyNumbers: 21 / 2 / 3", phone.Show());
+
+            phone.Touch("editShowLineup_Names", 50, 100);
+            Assert.Equal("4", Text("editlineupnumber"));
+            Assert.Equal("Away Batter 4", Text("editlineupname"));
+            phone.Type("editlineupname", "Ann Lee");
+            phone.Key("editlineupname", 13);
+            Assert.Contains("editShowLineup_Names: Away Batter 1 / Babe / Away Batter 3 / Ann Lee / Away Batter 5", phone.Show());
         }
 
         [Fact]
