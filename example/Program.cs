@@ -27,7 +27,7 @@ while (!phone.Closed && (line = Console.ReadLine()) != null)
             case "select": phone.Select(Arg(1), (int)Number(2)); break;
             case "drag": phone.Drag(Arg(1), words.Skip(2).ToArray()); break;
             case "touch": phone.Touch(Arg(1), Number(2), Number(3)); break;
-            case "swipe": phone.Swipe(Arg(1), Number(2)); break;
+            case "swipe": phone.Swipe(Arg(1), Number(2), words.Length > 3 && words[3] == "slow"); break;
             case "back": phone.Back(); break;
             case "show": Console.Write(phone.Show()); break;
             default: Console.WriteLine("! unknown command " + words[0]); break;

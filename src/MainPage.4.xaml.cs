@@ -845,7 +845,7 @@ namespace ScoreHelper
 			if (resetHome)
 			{
 				HomeTeam = new Team();
-				HomeTeam.isHomeTeam = false;
+				HomeTeam.isHomeTeam = true;
 				HomeTeam.teamName = "Home";
 				HomeTeam.teamColor = new SolidColorBrush(Colors.Red);
 				HomeTeam.rosterSize = 11;

@@ -395,6 +395,7 @@ namespace ScoreHelper
         // **********************************************************************
         public void LoadOptions()
         {
+            IsolatedStorageFileStream fileStream = null;
             try
             {
                 // Set the default options in case we don't find what we're looking for.
@@ -405,7 +406,7 @@ namespace ScoreHelper
                 // mode.
                 if (storageObject.FileExists("Options.bin"))
                 {
-                    IsolatedStorageFileStream fileStream = new IsolatedStorageFileStream("Options.bin", FileMode.Open, storageObject);
+                    fileStream = new IsolatedStorageFileStream("Options.bin", FileMode.Open, storageObject);
 
                     BinaryReader reader = new BinaryReader(fileStream);
 
@@ -427,7 +428,9 @@ namespace ScoreHelper
             catch
             {
                 // A corrupt or short options file falls back to the same defaults as a missing
-                // one.
+                // one, and is closed.
+                if (fileStream != null)
+                    fileStream.Close();
                 gameLengthInnings = 9;
                 bAdvancedMode = true;
             }
@@ -475,6 +478,7 @@ namespace ScoreHelper
                 userFacingName = AwayTeam.teamName;
             }
 
+            IsolatedStorageFileStream fileStream = null;
             try
             {
                 if (storageObject.FileExists(filename))
@@ -484,7 +488,7 @@ namespace ScoreHelper
                         return;
                 }
 
-                IsolatedStorageFileStream fileStream = new IsolatedStorageFileStream(filename, FileMode.Create, storageObject);
+                fileStream = new IsolatedStorageFileStream(filename, FileMode.Create, storageObject);
                 BinaryWriter writer = new BinaryWriter(fileStream);
 
                 // Write the team info (name, color, roster)
@@ -523,6 +527,10 @@ namespace ScoreHelper
             }
             catch
             {
+                // A failed save closes its file and says so, since no confirmation follows.
+                if (fileStream != null)
+                    fileStream.Close();
+                MessageBox.Show("An error occurred while trying to save team '" + userFacingName + "'.", "Error", MessageBoxButton.OK);
                 return;
             }
         }
@@ -560,6 +568,7 @@ namespace ScoreHelper
                 return false;
             }
 
+            IsolatedStorageFileStream fileStream = null;
             try
             {
                 if (!storageObject.FileExists(teamFileName))
@@ -567,7 +576,7 @@ namespace ScoreHelper
                     return false;
                 }
 
-                IsolatedStorageFileStream fileStream = new IsolatedStorageFileStream(teamFileName, FileMode.Open, storageObject);
+                fileStream = new IsolatedStorageFileStream(teamFileName, FileMode.Open, storageObject);
                 BinaryReader reader = new BinaryReader(fileStream);
 
                 string temp;
@@ -629,8 +638,10 @@ namespace ScoreHelper
             }
             catch
             {
-                // Any read failure reports false to the caller. A team object that was already
-                // replaced stays replaced.
+                // Any read failure closes the file and reports false to the caller. A team object
+                // that was already replaced stays replaced.
+                if (fileStream != null)
+                    fileStream.Close();
                 return false;
             }
 
@@ -655,6 +666,7 @@ namespace ScoreHelper
                 return false;
             }
 
+            IsolatedStorageFileStream fileStream = null;
             try
             {
                 if (!storageObject.FileExists(teamFileName))
@@ -662,7 +674,7 @@ namespace ScoreHelper
                     return false;
                 }
 
-                IsolatedStorageFileStream fileStream = new IsolatedStorageFileStream(teamFileName, FileMode.Open, storageObject);
+                fileStream = new IsolatedStorageFileStream(teamFileName, FileMode.Open, storageObject);
                 BinaryReader reader = new BinaryReader(fileStream);
 
                 string temp;
@@ -679,6 +691,8 @@ namespace ScoreHelper
             }
             catch
             {
+                if (fileStream != null)
+                    fileStream.Close();
                 return false;
             }
 

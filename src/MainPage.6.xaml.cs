@@ -597,7 +597,7 @@ namespace ScoreHelper
             {
                 // These characters are removed before the name is stored and the state is saved.
                 // The length check ran before stripping, so a name made only of these characters
-                // can end up empty.
+                // or spaces is checked again once it is empty.
                 editTeamNameBox.Text = editTeamNameBox.Text.Replace(".", "");
                 editTeamNameBox.Text = editTeamNameBox.Text.Replace(",", "");
                 editTeamNameBox.Text = editTeamNameBox.Text.Replace("/", "");
@@ -613,6 +613,11 @@ namespace ScoreHelper
                 editTeamNameBox.Text = editTeamNameBox.Text.Replace(")", "");
                 editTeamNameBox.Text = editTeamNameBox.Text.Replace("(", "");
                 editTeamNameBox.Text = editTeamNameBox.Text.Trim();
+                if (editTeamNameBox.Text.Length < 1)
+                {
+                    editTeamNameBox_LostFocus(sender, e);
+                    return;
+                }
                 if (bEditingHomeTeam)
                     HomeTeam.teamName = editTeamNameBox.Text;
                 else
@@ -641,10 +646,11 @@ namespace ScoreHelper
             System.Windows.Input.ManipulationDelta d = args.CumulativeManipulation;
             // Every 22 px of cumulative vertical drag scrolls one lineup spot, and dragging down
             // moves toward spot 0. CumulativeManipulation grows for the whole gesture, so each
-            // delta subtracts the running total again, and scrolling speeds up as the drag goes
-            // on. Only the lower bound is clamped here; updateEditPopupState clamps the upper one.
+            // delta scrolls only the steps not yet taken in this drag. Only the lower bound is
+            // clamped here; updateEditPopupState clamps the upper one.
             int steps = (int)(d.Translation.Y / 22.0);
-            currentLineupSpot -= steps;
+            currentLineupSpot -= steps - lineupScrollSteps;
+            lineupScrollSteps = steps;
             if (currentLineupSpot < 0)
                 currentLineupSpot = 0;
             updateEditPopupState();
@@ -654,6 +660,7 @@ namespace ScoreHelper
         {
             // A flick jumps straight to one end instead of scrolling by steps. Flicking upward
             // asks for spot 20, which updateEditPopupState then lowers to rosterSize - 10.
+            lineupScrollSteps = 0;
             if (args.IsInertial)
             {
                 if (args.FinalVelocities.LinearVelocity.Y < 0)

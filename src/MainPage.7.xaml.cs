@@ -76,6 +76,10 @@ namespace ScoreHelper
                 int msLag = rnd.Next(35);   // number of ms 0 to 35
                 wiggleTimer.Interval = new TimeSpan(0, 0, 0, 0, 375 + msLag - 13); // between .362 and .396 seconds
                 wiggleTimer.Tick += new EventHandler(Wiggle_Tick);
+                // A running timer is held by the dispatcher, and through Tick so is this runner, so
+                // the timer runs only while the runner is on the field.
+                Loaded += (s, e) => wiggleTimer.Start();
+                Unloaded += (s, e) => wiggleTimer.Stop();
             }
 
             public void SetInfo(RosterPlayer player, int nLineup)

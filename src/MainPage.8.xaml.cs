@@ -184,11 +184,11 @@ namespace ScoreHelper
                 else
                 {
                     AnimateMovementTo(moveTo);
-                    // Out and Home both leave the field, so the player fades; the fade is queued
-                    // behind the slide if one is running.
-                    if ((moveTo == MainPage.ptOut || moveTo == MainPage.ptHome))
-                        AnimateFadeOut();
                 }
+                // Out and Home both leave the field, so the player fades; the fade is queued
+                // behind the slide if one is running.
+                if ((moveTo == MainPage.ptOut || moveTo == MainPage.ptHome))
+                    AnimateFadeOut();
 
                 if (bAddRemoveAnimation == true)
                     AnimateRemoval();

@@ -72,6 +72,7 @@ namespace ScoreHelper
         bool bEditingHomeTeam;
         int editingLineupSpot;
         int currentLineupSpot;
+        int lineupScrollSteps;      // spots the lineup has scrolled so far in this drag
         bool bMouseManipulation;
 
         private void RunnerAdvancePopup_Opened(object sender, System.EventArgs e)
@@ -276,6 +277,7 @@ namespace ScoreHelper
             // One fixed scratch file is reused. It is deleted first so each save starts from an
             // empty stream.
             string filename = "TempJPEG";
+            IsolatedStorageFileStream tempJPEG = null;
 
             try
             {
@@ -284,7 +286,7 @@ namespace ScoreHelper
                     storageObject.DeleteFile(filename);
                 }
 
-                IsolatedStorageFileStream tempJPEG = storageObject.CreateFile(filename);
+                tempJPEG = storageObject.CreateFile(filename);
 
                 // The bitmap is taken from the canvas as it is drawn now, so one of the team
                 // sheets must be shown before this runs.
@@ -319,6 +321,13 @@ namespace ScoreHelper
             catch
             {
                 MessageBox.Show("An error occured while trying to save scoresheet.", "Error", MessageBoxButton.OK);
+            }
+            finally
+            {
+                // A save that failed part way still closes the scratch file, so the next save can
+                // delete it.
+                if (tempJPEG != null)
+                    tempJPEG.Close();
             }
         }
 

@@ -281,7 +281,7 @@ namespace ScoreHelper
                 Rectangle rect = new Rectangle();
                 rect.VerticalAlignment = VerticalAlignment.Top;
                 rect.HorizontalAlignment = HorizontalAlignment.Left;
-                rect.Width = LEFTHDINGWIDTH ;
+                rect.Width = BOXWIDTH ;
                 rect.Height = TOPHDINGHEIGHT;
                 rect.Stroke = MainPage.TranslateColorString("#FF225588");
                 canvas.Children.Add(rect);

@@ -20,7 +20,12 @@ namespace System.Windows.Controls
         internal static void SetParent(object item, FrameworkElement parent)
         {
             if (item is FrameworkElement fe)
+            {
+                // An element taken out of the tree is unloaded.
+                if (parent == null && fe.Parent != null)
+                    fe.RaiseUnloaded();
                 fe.Parent = parent;
+            }
         }
     }
 

@@ -51,5 +51,6 @@ namespace System.Windows.Threading
         public event EventHandler Tick;
 #pragma warning restore CS0067
         public void Start() { }
+        public void Stop() { }
     }
 }

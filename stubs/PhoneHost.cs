@@ -107,12 +107,14 @@ namespace PhoneStubs
             Pending.RunAll();
         }
 
-        /// <summary>Drags a finger dy pixels over the named element and flicks.</summary>
-        public void Swipe(string name, double dy)
+        /// <summary>Drags a finger dy pixels over the named element, a delta each 10 pixels, and flicks, or lifts it still when slow.</summary>
+        public void Swipe(string name, double dy, bool slow = false)
         {
             var element = Reach<FrameworkElement>(name);
-            element.RaiseManipulationDelta(new ManipulationDeltaEventArgs { CumulativeManipulation = new ManipulationDelta { Translation = new Point(0, dy) } });
-            element.RaiseManipulationCompleted(new ManipulationCompletedEventArgs { IsInertial = true, FinalVelocities = new ManipulationVelocities { LinearVelocity = new Point(0, dy) } });
+            int moves = Math.Max(1, (int)Math.Ceiling(Math.Abs(dy) / 10));
+            for (int i = 1; i <= moves; i++)
+                element.RaiseManipulationDelta(new ManipulationDeltaEventArgs { CumulativeManipulation = new ManipulationDelta { Translation = new Point(0, dy * i / moves) } });
+            element.RaiseManipulationCompleted(new ManipulationCompletedEventArgs { IsInertial = !slow, FinalVelocities = new ManipulationVelocities { LinearVelocity = new Point(0, slow ? 0 : dy) } });
             Pending.RunAll();
         }
 

@@ -152,6 +152,7 @@ namespace System.Windows
         public Style Style { get; set; }
 
         public event RoutedEventHandler Loaded;
+        public event RoutedEventHandler Unloaded;
 
         public object FindName(string name)
         {
@@ -162,6 +163,7 @@ namespace System.Windows
         }
 
         internal void RaiseLoaded() => Loaded?.Invoke(this, new RoutedEventArgs());
+        internal void RaiseUnloaded() => Unloaded?.Invoke(this, new RoutedEventArgs());
 
         /// <summary>The elements this one holds, for the host's walk of the tree.</summary>
         internal virtual IEnumerable<object> LogicalChildren => Array.Empty<object>();

@@ -36,6 +36,9 @@ namespace ScoreHelper.Tests
 
             Rename("Cubs");
             phone.Tap("colorChoiceGold");
+            Resize("20");
+            phone.Swipe("editShowLineup_Names", -66, slow: true);
+            Assert.StartsWith("4. / ", phone.Show().Split("editShowLineup_BattingOrder: ")[1]);
             Resize("12");
             phone.Swipe("editShowLineup_Names", -100);
             Assert.StartsWith("3. / ", phone.Show().Split("editShowLineup_BattingOrder: ")[1]);
