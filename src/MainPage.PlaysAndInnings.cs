@@ -282,7 +282,7 @@ namespace ScoreHelper
 			// Indexing by ii would skip every other child as the collection shrinks.
 			for (ii = 0; ii < nOldKids; ii++)
 			{
-				UIElement element = (UIElement)BallField.Children[0];
+				UIElement element = BallField.Children[0];
 				BallField.Children.Remove(element);
 			}
 

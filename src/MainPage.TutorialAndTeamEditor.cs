@@ -714,16 +714,16 @@ namespace ScoreHelper
                     editlineupname.Text = AwayTeam.Roster[editingLineupSpot].playerName;
                     editlineupnumber.Text = AwayTeam.Roster[editingLineupSpot].jerseyNumber.ToString();
                 }
-                 Thickness sourceMargin1 = editlineupnumber.Margin;
-                 Thickness sourceMargin2 = editlineupname.Margin;
-                 Thickness sourceMargin3 = editShowLineup_Names.Margin;
+                 Thickness numberMargin = editlineupnumber.Margin;
+                 Thickness nameMargin = editlineupname.Margin;
+                 Thickness listMargin = editShowLineup_Names.Margin;
                 // Positions the inline name and number editors over the tapped row: same 28.5 px
                 // row height as the hit test, raised 22 px. Example: steps 3 gives Names.Top +
                 // 85.5 - 22 = Names.Top + 63.5.
-                sourceMargin1.Top = sourceMargin3.Top + (steps * 28.5)-22;
-                sourceMargin2.Top = sourceMargin3.Top + (steps * 28.5)-22;
-                editlineupnumber.Margin = sourceMargin1;
-                editlineupname.Margin = sourceMargin2;
+                numberMargin.Top = listMargin.Top + (steps * 28.5)-22;
+                nameMargin.Top = listMargin.Top + (steps * 28.5)-22;
+                editlineupnumber.Margin = numberMargin;
+                editlineupname.Margin = nameMargin;
                 editlineupnumber.Visibility = Visibility.Visible;
                 editlineupname.Visibility = Visibility.Visible;
             }

@@ -129,7 +129,7 @@ namespace ScoreHelper
                                 if (bAddRemoveAnimation == false)
                                 {
                                     // remove player from canvas
-                                    fieldPage.BallField.Children.Remove((UIElement)targetPlayer);
+                                    fieldPage.BallField.Children.Remove(targetPlayer);
                                 }
                             }
                         }
@@ -512,29 +512,29 @@ namespace ScoreHelper
             Point IsNear(double x, double y)
             {
                 double distance;
-                double turnFieldLocation;
+                double nearDistance;
 
                 // Drop radius in canvas units. For example, a point 40 across and 50 down from a
                 // base is about 64 away, just inside the radius.
-                turnFieldLocation = 65;
+                nearDistance = 65;
                 distance = System.Math.Sqrt((x - ptFirst.X) * (x - ptFirst.X) + (y - ptFirst.Y) * (y - ptFirst.Y));
-                if (distance < turnFieldLocation)
+                if (distance < nearDistance)
                     return ptFirst;
 
                 distance = System.Math.Sqrt((x - ptSecond.X) * (x - ptSecond.X) + (y - ptSecond.Y) * (y - ptSecond.Y));
-                if (distance < turnFieldLocation)
+                if (distance < nearDistance)
                     return ptSecond;
 
                 distance = System.Math.Sqrt((x - ptThird.X) * (x - ptThird.X) + (y - ptThird.Y) * (y - ptThird.Y));
-                if (distance < turnFieldLocation)
+                if (distance < nearDistance)
                     return ptThird;
 
                 distance = System.Math.Sqrt((x - ptHome.X) * (x - ptHome.X) + (y - ptHome.Y) * (y - ptHome.Y));
-                if (distance < turnFieldLocation)
+                if (distance < nearDistance)
                     return ptHome;
 
                 distance = System.Math.Sqrt((x - ptOut.X) * (x - ptOut.X) + (y - ptOut.Y) * (y - ptOut.Y));
-                if (distance < turnFieldLocation)
+                if (distance < nearDistance)
                     return ptOut;
 
                 // Nothing within range means the drag is dropped back where it started, so the

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace ScoreHelper.Tests
 {
-    /// <summary>The box score and the score sheets (job 21).</summary>
+    /// <summary>The box score and the score sheets.</summary>
     public class BoxScoreTests : PageTest
     {
         /// <summary>The texts and shapes drawn on the sheet now shown.</summary>

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace ScoreHelper.Tests
 {
-    /// <summary>Undo and redo, the batter's boxes and top of the order (jobs 13, 14 and 18).</summary>
+    /// <summary>Undo and redo, the batter's boxes and top of the order.</summary>
     public class EditTests : PageTest
     {
         [Fact]

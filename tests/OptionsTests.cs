@@ -3,7 +3,7 @@ using Xunit;
 
 namespace ScoreHelper.Tests
 {
-    /// <summary>Options and the tutorial (jobs 19 and 20).</summary>
+    /// <summary>Options and the tutorial.</summary>
     public class OptionsTests : PageTest
     {
         [Fact]

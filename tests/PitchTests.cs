@@ -2,7 +2,7 @@ using Xunit;
 
 namespace ScoreHelper.Tests
 {
-    /// <summary>Balls, strikes and the back key (jobs 3, 4 and 22).</summary>
+    /// <summary>Balls, strikes and the back key.</summary>
     public class PitchTests : PageTest
     {
         [Fact]

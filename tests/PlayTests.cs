@@ -2,7 +2,7 @@ using Xunit;
 
 namespace ScoreHelper.Tests
 {
-    /// <summary>Moving the batter and runners, accepting plays, outs and innings (jobs 5 to 12).</summary>
+    /// <summary>Moving the batter and runners, accepting plays, outs and innings.</summary>
     public class PlayTests : PageTest
     {
         string Screen => phone.Show();

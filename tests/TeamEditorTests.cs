@@ -4,7 +4,7 @@ using Xunit;
 
 namespace ScoreHelper.Tests
 {
-    /// <summary>The team editor, stored teams and the new game (jobs 15, 16 and 17).</summary>
+    /// <summary>The team editor, stored teams and the new game.</summary>
     public class TeamEditorTests : PageTest
     {
         void Rename(string name)
